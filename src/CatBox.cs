@@ -182,6 +182,33 @@ public class CatBox : MonoBehaviour
 		GetComponent<Rigidbody> ().AddTorque (new Vector3 (0, 0, Random.Range (-45f * ejectforce, 45f * ejectforce)));
 	}
 
+	// Cat coat colours; consecutive cats never share one.
+	static readonly Color[] cat_colors = new Color[] {
+		new Color (1f, 0.6f, 0.2f), new Color (0.35f, 0.35f, 0.35f), new Color (0.95f, 0.95f, 0.9f),
+		new Color (0.55f, 0.35f, 0.2f), new Color (0.9f, 0.8f, 0.6f), new Color (0.5f, 0.55f, 0.65f)
+	};
+
+	/// <summary>
+	/// Clones the cat template at pos under the container, pushes it along dir with force (0: no
+	/// push) and colours it with a palette index other than lastcolor, returned in color.
+	/// </summary>
+	public static void InstantiateCat (Vector3 pos, float scl, GameObject template, GameObject container, GameObject main_script, string cat_name, Vector3 dir, float force, int lastcolor, out int color)
+	{
+		GameObject cat = Instantiate (template, pos, Quaternion.identity, container.transform);
+		cat.name = cat_name;
+		cat.transform.localScale = new Vector3 (scl, scl, scl);
+		cat.tag = "game_field_object";
+		cat.GetComponent<CollisionScript> ().MainScript = main_script;
+		if (force != 0) {
+			cat.GetComponent<Rigidbody> ().AddForce (dir * force, ForceMode.Impulse);
+		}
+		do {
+			color = Random.Range (0, cat_colors.Length);
+		} while (color == lastcolor);
+		cat.GetComponent<MeshRenderer> ().material.color = cat_colors [color];
+		cat.SetActive (true);
+	}
+
 	// Start is called before the first frame update
 	void Start ()
 	{
