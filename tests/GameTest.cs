@@ -57,10 +57,11 @@ public abstract class GameTest : IDisposable
 		Scene.Wait (12f);
 	}
 
-	/// <summary>Level 1 with one cat landed and no throw, timed out, its music faded over.</summary>
-	protected void GameOver ()
+	/// <summary>Level 1 with one cat landed after that many throws, timed out, its music faded over.</summary>
+	protected void GameOver (int throws = 0)
 	{
 		Level ();
+		Throw (throws);
 		Scene.Enter ("Cat:1");
 		Scene.Wait (152f);
 	}
@@ -74,6 +75,13 @@ public abstract class GameTest : IDisposable
 		foreach (GameObject o in GameObject.FindGameObjectsWithTag ("game_field_object").Where (o => o.name.StartsWith ("Item:")))
 			o.transform.position = new Vector3 (0f, 50f, 0f);
 		return Cat (n).GetComponent<Rigidbody> ();
+	}
+
+	/// <summary>Grabs cat 1 and lets go on the spot that many times: each grab counts a throw.</summary>
+	protected void Throw (int times)
+	{
+		Placed (1);
+		for (int i = 0; i < times; i++) Scene.Drag (new Vector3 (640, 180), new Vector3 (640, 180), 0f);
 	}
 
 	protected void Mouse (float x, float y, bool down = false, bool up = false)

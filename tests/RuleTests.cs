@@ -52,8 +52,7 @@ public class RuleTests : GameTest
 	public void BonusesPickTheStamp (int throws, float idle, int accuracyBonus, string stamp)
 	{
 		Level ();
-		Placed (1);
-		for (int i = 0; i < throws; i++) Scene.Drag (new Vector3 (640, 180), new Vector3 (640, 180), 0f);
+		Throw (throws);
 		Scene.Wait (idle);
 		for (int i = 1; i <= 5; i++) Scene.Enter ("Cat:" + i);
 		Scene.Wait (1.5f);
@@ -68,11 +67,7 @@ public class RuleTests : GameTest
 	[InlineData (2, "<size=18>1/2</size> 50%")]
 	public void GameOverShowsAccuracy (int throws, string shown)
 	{
-		Level ();
-		Placed (1);
-		for (int i = 0; i < throws; i++) Scene.Drag (new Vector3 (640, 180), new Vector3 (640, 180), 0f);
-		Scene.Enter ("Cat:1");
-		Scene.Wait (150f);
+		GameOver (throws);
 		Assert.Equal (shown, Label (E.GameOverCanvas, 4));
 	}
 

@@ -46,7 +46,7 @@ namespace UnityEngine
 
 		internal override float? Hit (Ray ray)
 		{
-			Vector3 s = transform.scaleInWorld, c = transform.position;
+			Vector3 s = transform.lossyScale, c = transform.position;
 			float [] o = { ray.origin.x - c.x, ray.origin.y - c.y, ray.origin.z - c.z };
 			float [] d = { ray.direction.x, ray.direction.y, ray.direction.z };
 			float [] half = { Math.Abs (size.x * s.x) / 2, Math.Abs (size.y * s.y) / 2, Math.Abs (size.z * s.z) / 2 };
@@ -70,7 +70,7 @@ namespace UnityEngine
 
 		internal override float? Hit (Ray ray)
 		{
-			Vector3 s = transform.scaleInWorld;
+			Vector3 s = transform.lossyScale;
 			float r = radius * Math.Max (Math.Abs (s.x), Math.Max (Math.Abs (s.y), Math.Abs (s.z)));
 			Vector3 oc = ray.origin - transform.position;
 			float b = oc.x * ray.direction.x + oc.y * ray.direction.y + oc.z * ray.direction.z;

@@ -15,13 +15,11 @@ namespace UnityEngine
 
 		public int childCount => children.Count;
 
-		Vector3 lossyScale => parent is null ? localScale : Mul (parent.lossyScale, localScale);
+		internal Vector3 lossyScale => parent is null ? localScale : Mul (parent.lossyScale, localScale);
 
 		static Vector3 Mul (Vector3 a, Vector3 b) => new Vector3 (a.x * b.x, a.y * b.y, a.z * b.z);
 
 		static Vector3 Div (Vector3 a, Vector3 b) => new Vector3 (b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
-
-		internal Vector3 scaleInWorld => lossyScale;
 
 		public Vector3 position {
 			get => parent is null ? localPosition : parent.position + parent.rotation * Mul (parent.lossyScale, localPosition);
