@@ -57,12 +57,14 @@ public class AlphaFadeText : MonoBehaviour
 		GetComponent<Text> ().text = txt;
 		transform.localScale = new Vector3 (scale, scale, 1);
 		// Setting refreshed makes a fade already running restart at full opacity with the new
-		// duration.
-		if (duration != -1) {
+		// duration; only a hidden text starts a new fade.
+		if (this.duration != -1) {
 			refreshed = true;
 		}
 		this.duration = duration;
-		StartCoroutine (TimedFade ()); // this starts text fading
+		if (!refreshed) {
+			StartCoroutine (TimedFade ()); // this starts text fading
+		}
 	}
 
 	// Start is called before the first frame update

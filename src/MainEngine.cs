@@ -89,6 +89,7 @@ public partial class MainEngine : MonoBehaviour {
 	private string music_file;
 	private string music_crossfade_file;
 	private bool music_is_crossfading;
+	private IEnumerator interlevel_info;
 	
 	private IEnumerator ProcessCrossfadeMusic() {
 		music_is_crossfading = false;
@@ -153,6 +154,8 @@ public partial class MainEngine : MonoBehaviour {
 		interf.sound = !interf.sound;
 		ShowSoundStatus();
 		SaveSettings();
+		BonusCounterAudio.mute = !interf.sound;
+		SwitchMewers();
 	}
 	
 	public void ToggleMusic() {
@@ -409,7 +412,7 @@ public partial class MainEngine : MonoBehaviour {
 		stamper.GetComponent<Image>().sprite = Resources.Load<Sprite>("UI/levelpass_" + quality_index);
 		screen.transform.GetChild(7).GetComponent<Slider>().value = 0f;
 
-		StartCoroutine(ShowInterlevelInfo());
+		StartCoroutine(interlevel_info = ShowInterlevelInfo());
 		// Receives the score before the bonuses are added on the next line, so the counter rolls
 		// up from the old value.
 		StartCoroutine(RollBonusPoints(gdata.stats.score, tbonus, abonus, quality, CatsPerLevel(gdata.level)));
@@ -466,8 +469,8 @@ public partial class MainEngine : MonoBehaviour {
 			tb_left -= decrease;
 			if (tb_left < 0) tb_left = 0;
 			// The slider fills up to quality, not to 1, and is capped at 1 because quality can
-			// reach 2. If both bonuses are 0 this divides 0 by 0.
-			float sld_pos = (float)(time_bonus - tb_left + (acc_bonus - ab_left)) / (float)(time_bonus + acc_bonus) * quality;
+			// reach 2. If both bonuses are 0 the divisor is 1, so the slider stays at 0.
+			float sld_pos = (float)(time_bonus - tb_left + (acc_bonus - ab_left)) / (float)Mathf.Max(1, time_bonus + acc_bonus) * quality;
 			if (sld_pos > 1) sld_pos = 1;
 			sld.value = sld_pos;
 			score_cur = score_start + (time_bonus - tb_left) + (acc_bonus - ab_left);
@@ -475,7 +478,7 @@ public partial class MainEngine : MonoBehaviour {
 			abt.text = ab_left.ToString();
 			tbt.text = tb_left.ToString();
 			// Pitch rises from 1 toward 1.3 as the counter nears its final score.
-			float pt = Mathf.Lerp(1.3f, 1f, (float)(score_all - score_cur) / (float)(score_all - score_start));
+			float pt = Mathf.Lerp(1.3f, 1f, (float)(score_all - score_cur) / (float)Mathf.Max(1, score_all - score_start));
 			BonusCounterAudio.pitch = pt;
 			yield return null;
 		} while ((tb_left > 0) | (ab_left > 0)) ;
@@ -492,7 +495,7 @@ public partial class MainEngine : MonoBehaviour {
 	}
 	
 	public void StartNextLevel() {
-		StopCoroutine(ShowInterlevelInfo());
+		StopCoroutine(interlevel_info);
 		UINativeSound("click");
 		BonusCounterAudio.Stop();
 		InterLevelCanvas.enabled = false;
@@ -1209,8 +1212,8 @@ public partial class MainEngine : MonoBehaviour {
 		Vector2 fdir = new Vector2(touch_pos.x - interf.tapstart.x, touch_pos.y - interf.tapstart.y);
 		TapTimeoutImage.gameObject.GetComponent<TapResetTimer>().Release();
 		LaserPointer.enabled = false;
-		// A release at the exact tap point applies no force, and the cat keeps the frozen-position
-		// constraint.
+		// A release at the exact tap point applies no force; the cat is let go as when its hold
+		// time runs out.
 		if ((fdir.x != 0 | fdir.y != 0) & (tapped != null)) {// Apply this force to the tapped object
 			tapped.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ;
 			Vector3 imp = new Vector3();
@@ -1248,6 +1251,8 @@ public partial class MainEngine : MonoBehaviour {
 					tapped.GetComponent<Mewer>().Mew();
 				}
 			}
+		} else if (tapped != null) {
+			TapReset();
 		}
 		// Cleared in every case so the next press can start a new grab.
 		tapped = null;

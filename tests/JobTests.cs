@@ -84,6 +84,10 @@ public class JobTests : GameTest
 		Assert.Equal (0f, (cat.velocity - before).y, 3);
 
 		before = cat.velocity;
+		Scene.Drag (new Vector3 (640, 180), new Vector3 (640, 180), 0f);
+		Assert.Equal (RigidbodyConstraints.FreezePositionZ, cat.constraints);
+		Assert.Equal (before, cat.velocity);
+
 		Scene.Drag (new Vector3 (640, 180), new Vector3 (700, 180), 2.5f);
 		Assert.Equal (before, cat.velocity);
 		Assert.Equal (0f, E.TapTimeoutImage.fillAmount);

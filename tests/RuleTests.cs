@@ -116,6 +116,13 @@ public class RuleTests : GameTest
 		Assert.InRange (text.color.a, 0.45f, 0.55f);
 		Scene.Wait (1f);
 		Assert.Equal (0f, text.color.a);
+
+		// A second text while one fades restarts that fade; it runs at the same pace.
+		E.AnnounceText.Show ("Meow!", 1f, 2f);
+		Scene.Wait (0.5f);
+		E.AnnounceText.Show ("2x", 1f, 2f);
+		Scene.Wait (1.5f);
+		Assert.InRange (text.color.a, 0.45f, 0.55f);
 	}
 
 	[Fact]

@@ -134,6 +134,7 @@ namespace UnityEngine
 		public static float Pow (float f, float p) => (float)Math.Pow (f, p);
 		public static float Sqrt (float f) => (float)Math.Sqrt (f);
 		public static int FloorToInt (float f) => (int)Math.Floor (f);
+		public static int Max (int a, int b) => Math.Max (a, b);
 		public static float Lerp (float a, float b, float t) => a + (b - a) * Math.Clamp (t, 0f, 1f);
 	}
 
