@@ -23,7 +23,7 @@ public class CatBox : MonoBehaviour
 
 	public void SetFrame (bool activated)
 	{
-		((MeshRenderer)transform.GetChild (9).GetComponent (typeof (MeshRenderer))).enabled = activated;
+		transform.GetChild (9).GetComponent<MeshRenderer> ().enabled = activated;
 		// With the frame on, mass triples from 3.5 to 10.5 and forces are scaled by 1/3.
 		if (activated) {
 			GetComponent<Rigidbody> ().mass = 10.5f;
@@ -52,7 +52,7 @@ public class CatBox : MonoBehaviour
 		transform.SetPositionAndRotation (new Vector3 (1000, 1000), Quaternion.identity);
 		GetComponent<Rigidbody> ().ResetInertiaTensor ();
 		GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0);
-		((BoxCollider)transform.GetChild (3).transform.GetComponent (typeof (BoxCollider))).enabled = false;
+		transform.GetChild (3).GetComponent<BoxCollider> ().enabled = false;
 	}
 
 	public void MoveToPlayfield ()
@@ -66,7 +66,7 @@ public class CatBox : MonoBehaviour
 		GetComponent<Rigidbody> ().velocity = new Vector3 (0, 0);
 		Renderer rndr = transform.GetChild (4).GetComponent<Renderer> ();
 		rndr.material = Resources.Load ("Materials/Catbox", typeof (Material)) as Material;
-		((BoxCollider)transform.GetChild (7).transform.GetComponent (typeof (BoxCollider))).enabled = true;
+		transform.GetChild (7).GetComponent<BoxCollider> ().enabled = true;
 	}
 
 	void PrewarmKick ()
@@ -152,7 +152,7 @@ public class CatBox : MonoBehaviour
 	{
 		// if it's first one - make before ejecting, and sounds sounds as well
 		if (firsteject) {
-			((BoxCollider)transform.GetChild (7).transform.GetComponent (typeof (BoxCollider))).enabled = false;
+			transform.GetChild (7).GetComponent<BoxCollider> ().enabled = false;
 			Renderer rndr = transform.GetChild (4).GetComponent<Renderer> ();
 			rndr.material = Resources.Load ("Materials/Catbox_open", typeof (Material)) as Material;
 			firsteject = false;
@@ -168,14 +168,14 @@ public class CatBox : MonoBehaviour
 		// The force grows with cat size: scale 1 gives 4.5 to 6, and scale 2 gives about 2.38
 		// times that.
 		float ejectforce = Random.Range (4.5f, 6f) * Mathf.Pow (CatCopy.transform.localScale.x, 1.25f);
-		CatCopy.transform.SetPositionAndRotation ((transform.GetChild (5).transform.position), Quaternion.Euler (new Vector3 (Random.Range (-180, 180), Random.Range (-180, 180), Random.Range (-180, 180))));
+		CatCopy.transform.SetPositionAndRotation (transform.GetChild (5).position, Quaternion.Euler (new Vector3 (Random.Range (-180, 180), Random.Range (-180, 180), Random.Range (-180, 180))));
 		CatCopy.GetComponent<Rigidbody> ().AddForce (transform.up * ejectforce, ForceMode.Impulse);
 		CatCopy.GetComponent<Rigidbody> ().AddTorque (new Vector3 (Random.Range (-1.25f * ejectforce, 1.25f * ejectforce), Random.Range (-1.25f * ejectforce, 1.25f * ejectforce), Random.Range (-1.25f * ejectforce, 1.25f * ejectforce)));
 		if (sound) {
 			CatCopy.GetComponent<Mewer> ().BasicMeow ();
 		}
 
-		((ParticleSystem)transform.GetChild (11).GetComponent<ParticleSystem> ()).Emit (Mathf.FloorToInt (CatCopy.transform.localScale.x * 40));
+		transform.GetChild (11).GetComponent<ParticleSystem> ().Emit (Mathf.FloorToInt (CatCopy.transform.localScale.x * 40));
 
 		// Recoil of 1.5 times the eject force pushes the box against its up direction.
 		GetComponent<Rigidbody> ().AddForce (transform.up * (-ejectforce * 1.5f), ForceMode.Impulse);

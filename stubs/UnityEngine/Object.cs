@@ -144,7 +144,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T> () where T : Component => gameObject.GetComponent<T> ();
-		public Component GetComponent (Type type) => gameObject.GetComponent (type);
 		public T[] GetComponents<T> () => gameObject.GetComponents<T> ();
 		public T GetComponentInChildren<T> () where T : Component => gameObject.GetComponentInChildren<T> ();
 		public T[] GetComponentsInChildren<T> () => gameObject.GetComponentsInChildren<T> ();
