@@ -131,14 +131,14 @@ public partial class MainEngine : MonoBehaviour {
 	private void ShowSoundStatus() {
 		// Update UI sound/music status labels
 		if (interf.sound) {
-			SoundToggleBtnText.GetComponent<Text>().text = GetComponent<Localizer>().GetString("sound", interf.language) + ": " + GetComponent<Localizer>().GetString("on", interf.language);
+			SoundToggleBtnText.text = GetComponent<Localizer>().GetString("sound", interf.language) + ": " + GetComponent<Localizer>().GetString("on", interf.language);
 		} else {
-			SoundToggleBtnText.GetComponent<Text>().text = GetComponent<Localizer>().GetString("sound", interf.language) + ": " + GetComponent<Localizer>().GetString("off", interf.language);
+			SoundToggleBtnText.text = GetComponent<Localizer>().GetString("sound", interf.language) + ": " + GetComponent<Localizer>().GetString("off", interf.language);
 		}
 		if (interf.music) {
-			MusicToggleBtnText.GetComponent<Text>().text = GetComponent<Localizer>().GetString("music", interf.language) + ": " + GetComponent<Localizer>().GetString("on", interf.language);
+			MusicToggleBtnText.text = GetComponent<Localizer>().GetString("music", interf.language) + ": " + GetComponent<Localizer>().GetString("on", interf.language);
 		} else { 
-			MusicToggleBtnText.GetComponent<Text>().text = GetComponent<Localizer>().GetString("music", interf.language) + ": " + GetComponent<Localizer>().GetString("off", interf.language);
+			MusicToggleBtnText.text = GetComponent<Localizer>().GetString("music", interf.language) + ": " + GetComponent<Localizer>().GetString("off", interf.language);
 		}
 	}
 	
@@ -373,7 +373,7 @@ public partial class MainEngine : MonoBehaviour {
 		
 		// Throws on this level divided by cats required. Example: 10 taps on a 5-cat level give
 		// 2.0 throws per cat.
-		float ats = (float)(gdata.stats.throws - gdata.prelevel_stats.throws) / (float)CatsPerLevel(gdata.level);
+		float ats = (float)(gdata.stats.throws - gdata.prelevel_stats.throws) / CatsPerLevel(gdata.level);
 		// At 4 or more throws per cat the accuracy bonus stays 0.
 		if (ats < 4f) {
 			float normed_val = ats;
@@ -383,7 +383,7 @@ public partial class MainEngine : MonoBehaviour {
 			// Maps 1..4 throws per cat onto 0..1. Example: 2.0 gives (2 - 1) / 3 = 0.333, so the
 			// bonus is about two thirds of the level value.
 			normed_val = (normed_val - 1f) / 3f;
-			abonus = Mathf.FloorToInt(Mathf.Lerp((float)(CatsPerLevel(gdata.level) *  PointsPerCat()), 0f, normed_val));
+			abonus = Mathf.FloorToInt(Mathf.Lerp(CatsPerLevel(gdata.level) * PointsPerCat(), 0f, normed_val));
 		}
 		
 		// Truncates to two decimals for display, e.g. 2.3456 shows as 2.34.
@@ -396,7 +396,7 @@ public partial class MainEngine : MonoBehaviour {
 		
 		// Quality is the sum of both bonuses over one full level value, so it ranges from 0 up to
 		// 2 and picks the stamp and the shake strength.
-		float quality = (float)(tbonus + abonus) / (float)(CatsPerLevel(gdata.level) *  PointsPerCat());
+		float quality = (float)(tbonus + abonus) / (CatsPerLevel(gdata.level) * PointsPerCat());
 		stamper.transform.SetPositionAndRotation(stamper.transform.position, Quaternion.Euler(0f, 0f, Random.Range(-35f, 35f)));
 		
 		stamper.transform.localScale = new Vector3(1f, 0f, 1f);
@@ -470,7 +470,7 @@ public partial class MainEngine : MonoBehaviour {
 			if (tb_left < 0) tb_left = 0;
 			// The slider fills up to quality, not to 1, and is capped at 1 because quality can
 			// reach 2. If both bonuses are 0 the divisor is 1, so the slider stays at 0.
-			float sld_pos = (float)(time_bonus - tb_left + (acc_bonus - ab_left)) / (float)Mathf.Max(1, time_bonus + acc_bonus) * quality;
+			float sld_pos = (float)(time_bonus - tb_left + (acc_bonus - ab_left)) / Mathf.Max(1, time_bonus + acc_bonus) * quality;
 			if (sld_pos > 1) sld_pos = 1;
 			sld.value = sld_pos;
 			score_cur = score_start + (time_bonus - tb_left) + (acc_bonus - ab_left);
@@ -478,7 +478,7 @@ public partial class MainEngine : MonoBehaviour {
 			abt.text = ab_left.ToString();
 			tbt.text = tb_left.ToString();
 			// Pitch rises from 1 toward 1.3 as the counter nears its final score.
-			float pt = Mathf.Lerp(1.3f, 1f, (float)(score_all - score_cur) / (float)Mathf.Max(1, score_all - score_start));
+			float pt = Mathf.Lerp(1.3f, 1f, (float)(score_all - score_cur) / Mathf.Max(1, score_all - score_start));
 			BonusCounterAudio.pitch = pt;
 			yield return null;
 		} while ((tb_left > 0) | (ab_left > 0)) ;
@@ -711,7 +711,7 @@ public partial class MainEngine : MonoBehaviour {
 		GameOverCanvas.transform.GetChild(3).GetComponent<Text>().text = gdata.stats.cats_landed.ToString();
 		// Accuracy is landed over throws times 100, e.g. 4 of 5 gives 80%. With no throws it shows
 		// 0.
-		GameOverCanvas.transform.GetChild(4).GetComponent<Text>().text = "<size=18>" + gdata.stats.cats_landed + "/" + gdata.stats.throws + "</size> " + (gdata.stats.throws > 0 ? Mathf.FloorToInt((float)(gdata.stats.cats_landed * base_points_per_cat) / (float)gdata.stats.throws) : 0) + "%";
+		GameOverCanvas.transform.GetChild(4).GetComponent<Text>().text = "<size=18>" + gdata.stats.cats_landed + "/" + gdata.stats.throws + "</size> " + (gdata.stats.throws > 0 ? Mathf.FloorToInt((float)(gdata.stats.cats_landed * base_points_per_cat) / gdata.stats.throws) : 0) + "%";
 		GameOverCanvas.transform.GetChild(5).GetComponent<Text>().text = "x " + gdata.stats.max_combo;
 		for (int i = 0; i < 3; i++) {
 			GameOverCanvas.transform.GetChild(7+i).GetChild(0).GetComponent<Text>().text = gdata.stats.level_evaluations[i].ToString();
@@ -875,7 +875,7 @@ public partial class MainEngine : MonoBehaviour {
 			BordersImageCanvas.enabled = false;
 			ControlCanvas.enabled = false;
 			GameOverCanvas.enabled = false;
-			BackgroundLevelText.GetComponent<Text>().text = string.Empty;
+			BackgroundLevelText.text = string.Empty;
 			MenuBackPanel.transform.localScale = new Vector3(1f, 1f, 1f);
 			GameBackPanel.transform.localScale = new Vector3(0f, 0f, 0f);
 			SetAspectDependables(MainCamera.orthographicSize);
@@ -890,7 +890,7 @@ public partial class MainEngine : MonoBehaviour {
 			SetAspectDependables(5f);
 			BordersImageCanvas.enabled = true;
 			GameOverCanvas.enabled = false;
-			BackgroundLevelText.GetComponent<Text>().text = GetComponent<Localizer>().GetString("level", interf.language) + " " + btype;
+			BackgroundLevelText.text = GetComponent<Localizer>().GetString("level", interf.language) + " " + btype;
 			MenuBackPanel.transform.localScale = new Vector3(0f, 0f, 0f);
 			GameBackPanel.transform.localScale = new Vector3(1f, 1f, 1f);
 			float huebase = Random.Range(0f, 1f);
@@ -904,7 +904,7 @@ public partial class MainEngine : MonoBehaviour {
 			SetScreenBordersColor(Color.HSVToRGB(hue1, 0.75f, 0.9f), Color.HSVToRGB(hue2, 0.9f, 1f));
 			clr = Color.HSVToRGB(huebase, 0.9f, 0.75f);
 			clr.a = 0.75f;
-			BackgroundLevelText.GetComponent<Text>().color = clr;
+			BackgroundLevelText.color = clr;
 			
 			clr = Color.HSVToRGB(hue1, 0.55f, 1f);
 			clr.a = 1f;
@@ -1055,7 +1055,7 @@ public partial class MainEngine : MonoBehaviour {
 	}
 	
 	private int PointsPerCat() {
-		return Mathf.FloorToInt(base_points_per_cat * ((float)ScoreMultiplier(false) / 100f));
+		return Mathf.FloorToInt(base_points_per_cat * (ScoreMultiplier(false) / 100f));
 	}
 	
 	public void CatEntersTheBox(GameObject cat) {
