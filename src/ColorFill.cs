@@ -59,20 +59,19 @@ public class ColorFill : MonoBehaviour
         // is sent.
         if ((GetComponent<Image>().color.a != target) & (filltime > 0))
         {
-            float wait = 0f;
             timer += Time.deltaTime;
             // Clamping keeps the lerp factor at most 1, so the alpha never overshoots the target.
-            if (timer > filltime + wait)
+            if (timer > filltime)
             {
-                timer = filltime + wait;
+                timer = filltime;
             }
 
             float scale = 0f;
-            if (timer >= wait)
+            if (timer >= 0f)
             {
                 // Example: fill time 0.5 and timer 0.25 give scale 0.5, halfway from start to
                 // target alpha.
-                scale = timer / (filltime + wait);
+                scale = timer / filltime;
             }
             fillclr.a = Mathf.Lerp(start, target, scale);
 

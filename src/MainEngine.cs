@@ -510,7 +510,7 @@ public partial class MainEngine : MonoBehaviour {
 	/// </summary>
 	private int ScoreMultiplier(bool preview) {
 		// preview shows percentage for the preview purposes
-		int result = base_points_per_cat;
+		int result = 100;
 		for (int i = 0; i < interf.boosters.Length; i++) {
 			if (interf.boosters[i]) result -= 5;
 			else if (preview) {
@@ -711,7 +711,7 @@ public partial class MainEngine : MonoBehaviour {
 		GameOverCanvas.transform.GetChild(3).GetComponent<Text>().text = gdata.stats.cats_landed.ToString();
 		// Accuracy is landed over throws times 100, e.g. 4 of 5 gives 80%. With no throws it shows
 		// 0.
-		GameOverCanvas.transform.GetChild(4).GetComponent<Text>().text = "<size=18>" + gdata.stats.cats_landed + "/" + gdata.stats.throws + "</size> " + (gdata.stats.throws > 0 ? Mathf.FloorToInt((float)(gdata.stats.cats_landed * base_points_per_cat) / gdata.stats.throws) : 0) + "%";
+		GameOverCanvas.transform.GetChild(4).GetComponent<Text>().text = "<size=18>" + gdata.stats.cats_landed + "/" + gdata.stats.throws + "</size> " + (gdata.stats.throws > 0 ? Mathf.FloorToInt((float)(gdata.stats.cats_landed * 100) / gdata.stats.throws) : 0) + "%";
 		GameOverCanvas.transform.GetChild(5).GetComponent<Text>().text = "x " + gdata.stats.max_combo;
 		for (int i = 0; i < 3; i++) {
 			GameOverCanvas.transform.GetChild(7+i).GetChild(0).GetComponent<Text>().text = gdata.stats.level_evaluations[i].ToString();
@@ -1059,11 +1059,10 @@ public partial class MainEngine : MonoBehaviour {
 	}
 	
 	public void CatEntersTheBox(GameObject cat) {
-		float c_quot = 6f;
 		// The combo window is a sixth of the level's time per cat, with a 2-second floor. Example:
 		// 30 s per cat gives 5 s; from level 17 on, 6 s per cat would give 1 s, so 2 s is used.
-		float mom_combo_time = TimePerLevel(gdata.level) / CatsPerLevel(gdata.level) / c_quot;
-		if (mom_combo_time < 2f) mom_combo_time = 2f;
+		float mom_combo_time = TimePerLevel(gdata.level) / CatsPerLevel(gdata.level) / 6f;
+		if (mom_combo_time < min_combo_time) mom_combo_time = min_combo_time;
 		
 		ComboTimerSlider.gameObject.GetComponent<ComboTimer>().Refresh(mom_combo_time);
 		int mom_rate = ComboTimerSlider.gameObject.GetComponent<ComboTimer>().rate;
@@ -1076,7 +1075,7 @@ public partial class MainEngine : MonoBehaviour {
 		UpdateScoreboard();
 		
 		// Smaller cats get a higher pitch; the 0.9..1.1 range adds random variety.
-		PlaySoundFX("Box/box_enter_" + Random.Range(0, 5), 1f, (1f / (Random.Range(0.9f, 1.1f) * cat.transform.localScale.x)));
+		PlaySoundFX("Box/box_enter_" + Random.Range(0, box_enter_sounds), 1f, (1f / (Random.Range(0.9f, 1.1f) * cat.transform.localScale.x)));
 		string landsound = "UI/cat_land";
 		// The last cat stops both timers at once so no time bonus is lost, and the level end waits
 		// 0.5 s for the landing sound.
@@ -1175,7 +1174,7 @@ public partial class MainEngine : MonoBehaviour {
 			if (tapped != null) {
 				interf.tapstart = touch_pos;
 				
-				float mult = 2.0f;
+				float mult = basic_cat_hold_duration;
 				// The soft touch booster doubles the multiplier passed to the hold timer.
 				if (interf.boosters[boost_soft]) mult *= 2;
 				
