@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class MainEngine : MonoBehaviour {
-	private const int base_points_per_cat = 100; // number of points for landing a cat in the box (multiplied by miltiplier percentage)
+	private const int base_points_per_cat = 100; // number of points for landing a cat in the box (multiplied by multiplier percentage)
 	private const float min_cat_size = 0.65f;
 	private const float max_cat_size = 1.4f;
 	private const int box_kick_sounds = 7;
@@ -373,10 +373,10 @@ public partial class MainEngine : MonoBehaviour {
 		
 		// Throws on this level divided by cats required. Example: 10 taps on a 5-cat level give
 		// 2.0 throws per cat.
-		float ats = (float)(gdata.stats.throws - gdata.prelevel_stats.throws) / CatsPerLevel(gdata.level);
+		float throws_per_cat = (float)(gdata.stats.throws - gdata.prelevel_stats.throws) / CatsPerLevel(gdata.level);
 		// At 4 or more throws per cat the accuracy bonus stays 0.
-		if (ats < 4f) {
-			float normed_val = ats;
+		if (throws_per_cat < 4f) {
+			float normed_val = throws_per_cat;
 			// Below one throw per cat is clamped to 1 so the bonus never exceeds the full level
 			// value.
 			if (normed_val < 1f) normed_val = 1f;
@@ -387,10 +387,10 @@ public partial class MainEngine : MonoBehaviour {
 		}
 		
 		// Truncates to two decimals for display, e.g. 2.3456 shows as 2.34.
-		float tstpr = Mathf.FloorToInt(ats * 100f) / 100f;
+		float shown_throws_per_cat = Mathf.FloorToInt(throws_per_cat * 100f) / 100f;
 		
 		screen.transform.GetChild(5).GetComponent<Text>().text = abonus.ToString();
-		screen.transform.GetChild(5).GetChild(1).GetComponent<Text>().text = tstpr + " " + GetComponent<Localizer>().GetString("tpc", interf.language);
+		screen.transform.GetChild(5).GetChild(1).GetComponent<Text>().text = shown_throws_per_cat + " " + GetComponent<Localizer>().GetString("tpc", interf.language);
 		
 		screen.transform.GetChild(5).localScale = new Vector3(1f, 0f, 1f);
 		
@@ -964,17 +964,17 @@ public partial class MainEngine : MonoBehaviour {
 
 		Background3DPlane.transform.localScale = new Vector3(interf.fieldborders.x * 2f, interf.fieldborders.y * 2f, 1f);
 		
-		float fov = MainCamera.orthographicSize;
-		float ach = BordersImageCanvas.gameObject.transform.GetComponent<RectTransform>().rect.height;			
+		float camera_size = MainCamera.orthographicSize;
+		float canvas_height = BordersImageCanvas.gameObject.transform.GetComponent<RectTransform>().rect.height;			
 		// The border width in canvas pixels is the part of the half height not covered by the play
 		// area, e.g. a size 5 field under a size 6 camera leaves one sixth of the half height.
-		float w4 = ach / 2f - ach / 2f * (viewport_size / fov);
-		float w3 = w4 * interf.aspect;
+		float border_height = canvas_height / 2f - canvas_height / 2f * (viewport_size / camera_size);
+		float border_width = border_height * interf.aspect;
 		// Three extra pixels, then floor, overlap the edges and avoid seams.
-		BordersImageCanvas.gameObject.transform.GetChild(1).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.FloorToInt(w3 + 3f));	
-		BordersImageCanvas.gameObject.transform.GetChild(2).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.FloorToInt(w3 + 3f));	
-		BordersImageCanvas.gameObject.transform.GetChild(3).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.FloorToInt(w4 + 3f));	
-		BordersImageCanvas.gameObject.transform.GetChild(4).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.FloorToInt(w4 + 3f));	
+		BordersImageCanvas.gameObject.transform.GetChild(1).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.FloorToInt(border_width + 3f));	
+		BordersImageCanvas.gameObject.transform.GetChild(2).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Mathf.FloorToInt(border_width + 3f));	
+		BordersImageCanvas.gameObject.transform.GetChild(3).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.FloorToInt(border_height + 3f));	
+		BordersImageCanvas.gameObject.transform.GetChild(4).GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Mathf.FloorToInt(border_height + 3f));	
 	}
 	
 	private void InitializeInterface() {
@@ -1024,11 +1024,11 @@ public partial class MainEngine : MonoBehaviour {
 		if (p[0] == "collide") {
 			// Expects the format "collide:<magnitude>"; float.Parse uses the current culture.
 			float mag = float.Parse(p[1]);
-			float mag2 = 1f;
+			float volume = 1f;
 			// Hits weaker than 3 get quieter, from 0 at magnitude 1 to 1 at magnitude 3. Weaker
 			// hits give a negative volume, which Unity clamps to silence.
-			if (mag < 3f) mag2 = (mag - 1f) / 2f;
-			PlaySoundFX("Box/box_" + Random.Range(0, box_kick_sounds), mag2, Random.Range(0.8f, 1.2f));
+			if (mag < 3f) volume = (mag - 1f) / 2f;
+			PlaySoundFX("Box/box_" + Random.Range(0, box_kick_sounds), volume, Random.Range(0.8f, 1.2f));
 			return;
 		}
 	}
@@ -1061,17 +1061,17 @@ public partial class MainEngine : MonoBehaviour {
 	public void CatEntersTheBox(GameObject cat) {
 		// The combo window is a sixth of the level's time per cat, with a 2-second floor. Example:
 		// 30 s per cat gives 5 s; from level 17 on, 6 s per cat would give 1 s, so 2 s is used.
-		float mom_combo_time = TimePerLevel(gdata.level) / CatsPerLevel(gdata.level) / 6f;
-		if (mom_combo_time < min_combo_time) mom_combo_time = min_combo_time;
+		float combo_time = TimePerLevel(gdata.level) / CatsPerLevel(gdata.level) / 6f;
+		if (combo_time < min_combo_time) combo_time = min_combo_time;
 		
-		ComboTimerSlider.gameObject.GetComponent<ComboTimer>().Refresh(mom_combo_time);
-		int mom_rate = ComboTimerSlider.gameObject.GetComponent<ComboTimer>().rate;
-		if (gdata.stats.max_combo < mom_rate) gdata.stats.max_combo = mom_rate;
+		ComboTimerSlider.gameObject.GetComponent<ComboTimer>().Refresh(combo_time);
+		int combo_rate = ComboTimerSlider.gameObject.GetComponent<ComboTimer>().rate;
+		if (gdata.stats.max_combo < combo_rate) gdata.stats.max_combo = combo_rate;
 		gdata.cats_left--;
 		gdata.stats.cats_landed ++;
 		// Points per cat are multiplied by the combo rate from ComboTimer.
-		gdata.stats.score += Mathf.FloorToInt(PointsPerCat() * mom_rate);
-		if (mom_rate > 1) AnnounceText.Show(mom_rate + "<size=42>x " + GetComponent<Localizer>().GetString("combo", interf.language) + "!</size>", 1f, 1.2f);
+		gdata.stats.score += Mathf.FloorToInt(PointsPerCat() * combo_rate);
+		if (combo_rate > 1) AnnounceText.Show(combo_rate + "<size=42>x " + GetComponent<Localizer>().GetString("combo", interf.language) + "!</size>", 1f, 1.2f);
 		UpdateScoreboard();
 		
 		// Smaller cats get a higher pitch; the 0.9..1.1 range adds random variety.
@@ -1098,7 +1098,7 @@ public partial class MainEngine : MonoBehaviour {
 			cat.GetComponent<Mewer>().ShortMeow();
 		}
 		Destroy(cat, 2f);
-		CatBox.transform.GetChild(8).GetComponent<ParticleSystem>().Emit(20 + 20 * mom_rate);
+		CatBox.transform.GetChild(8).GetComponent<ParticleSystem>().Emit(20 + 20 * combo_rate);
 	}
 	
 	public void GameTimeExpired() {
@@ -1174,12 +1174,12 @@ public partial class MainEngine : MonoBehaviour {
 			if (tapped != null) {
 				interf.tapstart = touch_pos;
 				
-				float mult = basic_cat_hold_duration;
-				// The soft touch booster doubles the multiplier passed to the hold timer.
-				if (interf.boosters[boost_soft]) mult *= 2;
+				float hold_duration = basic_cat_hold_duration;
+				// The soft touch booster doubles the hold time.
+				if (interf.boosters[boost_soft]) hold_duration *= 2;
 				
 				Vector3 catscreenpos = MainCamera.WorldToScreenPoint(tapped.transform.position);
-				TapTimeoutImage.gameObject.GetComponent<TapResetTimer>().SetUp(new Vector3(catscreenpos.x, catscreenpos.y, 0), tapped.transform.localScale.x, mult);
+				TapTimeoutImage.gameObject.GetComponent<TapResetTimer>().SetUp(new Vector3(catscreenpos.x, catscreenpos.y, 0), tapped.transform.localScale.x, hold_duration);
 				if (interf.sound) {
 					tapped.GetComponent<Mewer>().Mew();
 				}
