@@ -29,15 +29,15 @@ public class Cipher : MonoBehaviour
 		if (template == -1) {
 			return 0;
 		}
-		string dechiphered = string.Empty;
+		string deciphered = string.Empty;
 		for (int i = 1 + template; i < param.Length; i += 5) {
-			dechiphered += param [i];
+			deciphered += param [i];
 		}
-		string resultBad = string.Empty;
-		for (int i = 0; i < dechiphered.Length; ++i) {
+		string digits = string.Empty;
+		for (int i = 0; i < deciphered.Length; ++i) {
 			int digit = -1;
 			for (int j = 1; j < keys_int [template].Length; ++j) {
-				if (keys_int [template] [j] == dechiphered [i]) {
+				if (keys_int [template] [j] == deciphered [i]) {
 					digit = j - 1;
 					break;
 				}
@@ -45,10 +45,10 @@ public class Cipher : MonoBehaviour
 			if (digit == -1) {
 				return 0;
 			}
-			resultBad += digit.ToString ();
+			digits += digit.ToString ();
 		}
 		// If parsing fails, e.g. on overflow, the result stays 0.
-		int.TryParse (resultBad, out result);
+		int.TryParse (digits, out result);
 		return result;
 	}
 

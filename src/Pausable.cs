@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Pausable : MonoBehaviour
 {
-    Vector3 velocity, rotation;
+    Vector3 velocity, angularVelocity;
     protected internal bool paused;
 
 
@@ -14,7 +14,7 @@ public class Pausable : MonoBehaviour
         // Stored motion is what Unpause restores; a second Pause is ignored so the stored values
         // are not overwritten with zeros.
         velocity = rb.velocity;
-        rotation = rb.angularVelocity;
+        angularVelocity = rb.angularVelocity;
         rb.velocity = new Vector3( 0.0f, 0.0f, 0.0f );
         rb.angularVelocity = new Vector3( 0.0f, 0.0f, 0.0f );
         paused = true;
@@ -28,9 +28,9 @@ public class Pausable : MonoBehaviour
         velocity.x *= scl;
         velocity.y *= scl;
         velocity.z *= scl;
-        rotation.x *= scl;
-        rotation.y *= scl;
-        rotation.z *= scl;
+        angularVelocity.x *= scl;
+        angularVelocity.y *= scl;
+        angularVelocity.z *= scl;
     }
 
     public void Unpause()
@@ -39,7 +39,7 @@ public class Pausable : MonoBehaviour
             return;
         var rb = GetComponent<Rigidbody>();
         rb.velocity = velocity;
-        rb.angularVelocity = rotation;
+        rb.angularVelocity = angularVelocity;
         paused = false;
     }
 
