@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that the features rest on.</summary>
 public class RuleTests : GameTest
 {
 	class Recorder : MonoBehaviour

@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job, driven as the start drives the game.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each feature, driven as the start drives the game.</summary>
+public class FeatureTests : GameTest
 {
 	[Fact]
 	public void StartShowsTheMenu ()
