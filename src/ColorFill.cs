@@ -66,13 +66,9 @@ public class ColorFill : MonoBehaviour
                 timer = filltime;
             }
 
-            float scale = 0f;
-            if (timer >= 0f)
-            {
-                // Example: fill time 0.5 and timer 0.25 give scale 0.5, halfway from start to
-                // target alpha.
-                scale = timer / filltime;
-            }
+            // Example: fill time 0.5 and timer 0.25 give scale 0.5, halfway from start to
+            // target alpha.
+            float scale = timer / filltime;
             fillclr.a = Mathf.Lerp(start, target, scale);
 
             GetComponent<Image>().color = fillclr;
